@@ -20,7 +20,6 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
@@ -44,7 +43,7 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            velocity += force * (mode == ForceMode2D.Impulse ? 1 / mass : Time.deltaTime / mass);
+            velocity += force * (1 / mass);
         }
 
         public void Sleep()

@@ -199,12 +199,9 @@ namespace UnityEngine
 
         public class LocalUser
         {
-            public bool authenticated { get; private set; }
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
-                callback(authenticated);
+                callback(true);
             }
         }
     }
