@@ -262,7 +262,7 @@ namespace Branovia.Tests
             Start();
             Player.Step(0.5f);
 
-            Assert.Equal(0.55f + 0.9f * Mathf.Sin(31 * 4.0f / 60), Find("Hint").GetComponent<UnityEngine.UI.Text>().color.a, 3);
+            Assert.Equal(0.55f + 0.45f * Mathf.Sin(31 * 4.0f / 60), Find("Hint").GetComponent<UnityEngine.UI.Text>().color.a, 3);
         }
 
         [Fact]

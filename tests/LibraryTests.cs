@@ -115,7 +115,7 @@ namespace Branovia.Tests
 
             Assert.Equal(new[] { 15, 8, 8, 9, 10, 20, 10, 9, 10, 20, 25 }.Select(c => $"Count: {c}"), counts);
             Click("Cancel");
-            Assert.Equal("Count: 0", Text("Count"));
+            Assert.Equal("Count: 8", Text("Count"));
             Click("Close");
             Assert.False(Shown("Count"));
             Assert.Empty(_ran);

@@ -124,6 +124,12 @@ namespace Branovia.DropJump.Game
 				// and ends the run. Otherwise it is a landing.
 				if (block.Top > Bot + CollideLimit)
 				{
+					// The constraints are off only after a crash, until the next reset, so a run ends once.
+					if (_rigidbody.constraints == RigidbodyConstraints2D.None)
+					{
+						return;
+					}
+
 					Debug.Log($"[Person] OnCollide : loose ");
 
 					// Removing all constraints lets the body tumble freely after the crash.

@@ -27,9 +27,8 @@ namespace Branovia.DropJump.Game.Ui
 		private void Update()
 		{
 			_timer += Time.deltaTime * _speed;
-			// The alpha runs from 2m−0.5 to 1.5, where m is the minimum opacity. Values outside 0
-			// to 1 are clamped, so the text stays fully visible for part of each cycle.
-			_text.color = new Color(_color.r, _color.g, _color.b, (1 + _minOpaquity) * 0.5f + (1 - _minOpaquity) * Mathf.Sin(_timer));
+			// The alpha runs from m to 1, where m is the minimum opacity.
+			_text.color = new Color(_color.r, _color.g, _color.b, (1 + _minOpaquity) * 0.5f + (1 - _minOpaquity) * 0.5f * Mathf.Sin(_timer));
 		}
 	}
 }

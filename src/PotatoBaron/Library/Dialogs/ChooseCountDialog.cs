@@ -68,8 +68,8 @@ namespace Branovia.PotatoBaron.Library.Dialogs
 
             _cancelButton.onClick.AddListener(() =>
             {
-                // Cancel resets the count to zero without closing, bypassing _minCount.
-                _count = 0;
+                // Cancel resets the count to the minimum without closing.
+                _count = _minCount;
                 OnCountChanged();
             });
 
