@@ -73,23 +73,23 @@ namespace Branovia.DropJump.Game
 
 		public void ApplySkin(Skin skin)
 		{
-			float parllax;
+			float parallax;
 			
 			// With a near layer present, the far layer scrolls at 0.1 of camera speed. Without
 			// one, it follows the camera fully.
 			if (skin.NearBacks.Count > 0)
 			{
 				_nearBack.gameObject.SetActive(true);
-				parllax = 0.1f;
+				parallax = 0.1f;
 				_nearBack.Setup(skin.NearBacks, 1.0f);
 			}
 			else
 			{
 				_nearBack.gameObject.SetActive(false);
-				parllax = 1.0f;
+				parallax = 1.0f;
 			}
 
-			_farBack.Setup(skin.FarBacks, parllax);
+			_farBack.Setup(skin.FarBacks, parallax);
 			_gameController.Setup(skin.Blocks);
 		}
 	}

@@ -12,7 +12,7 @@ namespace Branovia.DropJump.Game
 		[SerializeField]
 		private CameraController _cameraController;
 
-		private float _parllax;
+		private float _parallax;
 
 		private List<Transform> _activeSpriteTransforms = new List<Transform>();
 		private List<SpriteRenderer> _spriteRenderers;
@@ -30,9 +30,9 @@ namespace Branovia.DropJump.Game
 			_cameraController.OnPositionChanged += OnCameraPositionChanged;
 		}
 
-		public void Setup(IList<Sprite> sprites, float parllax)
+		public void Setup(IList<Sprite> sprites, float parallax)
 		{
-			_parllax = parllax;
+			_parallax = parallax;
 			foreach (var spr in _spriteRenderers)
 			{
 				spr.gameObject.SetActive(false);
@@ -59,7 +59,7 @@ namespace Branovia.DropJump.Game
 		{
 			// Counts how many tile heights the layer has scrolled. For example, with cameraY 20,
 			// parallax 0.1 and item height 1, passed is 2.
-			int passed = (int)(cameraY * _parllax / _itemHeight);
+			int passed = (int)(cameraY * _parallax / _itemHeight);
 
 			for (var i = 0; i < _activeSpriteTransforms.Count; i++)
 			{
@@ -68,7 +68,7 @@ namespace Branovia.DropJump.Game
 				_activeSpriteTransforms[i].position = new Vector3
 				(
 					0,
-					cameraY * (1.0f - _parllax) + (passed / _activeSpriteTransforms.Count + (i < passed % _activeSpriteTransforms.Count ? 1 : 0)) * _fullHeight + _itemHeight * i - _cameraController.GetComponent<Camera>().orthographicSize + _itemHeight * 0.5f,
+					cameraY * (1.0f - _parallax) + (passed / _activeSpriteTransforms.Count + (i < passed % _activeSpriteTransforms.Count ? 1 : 0)) * _fullHeight + _itemHeight * i - _cameraController.GetComponent<Camera>().orthographicSize + _itemHeight * 0.5f,
 					_z
 				);
 			}
