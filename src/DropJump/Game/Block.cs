@@ -38,14 +38,14 @@ namespace Branovia.DropJump.Game
 			_collider = GetComponent<BoxCollider2D>();
 		}
 
-		public void Setup(Sprite sprite, Vector2 initPostion, Vector2 destPosition, float speed)
+		public void Setup(Sprite sprite, Vector2 initPosition, Vector2 destPosition, float speed)
 		{
 			_spriteRenderer.sprite = sprite;
-			_rigidbody.position = initPostion;
+			_rigidbody.position = initPosition;
 			// Freezing Y keeps the block at its spawn height, so it only slides sideways.
 			_rigidbody.constraints = RigidbodyConstraints2D.FreezePositionY | RigidbodyConstraints2D.FreezeRotation;
 
-			_initPosition = initPostion;
+			_initPosition = initPosition;
 			_destPosition = destPosition;
 			_speed = speed;
 		}
