@@ -163,8 +163,8 @@ namespace Branovia.Tests
         public void HighscoreIsSavedOnlyWhenGreater()
         {
             Start();
-            GameStats.SetHightcoreIfNeeded(5);
-            GameStats.SetHightcoreIfNeeded(3);
+            GameStats.SetHighscoreIfNeeded(5);
+            GameStats.SetHighscoreIfNeeded(3);
             Assert.Equal(5, GameStats.GetHighscore());
         }
 

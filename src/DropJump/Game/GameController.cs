@@ -30,7 +30,7 @@ namespace Branovia.DropJump.Game
 		/// This value is the current multiplier: it grows with each accurate stack and drops back
 		/// to 1 on an inaccurate one.
 		/// </summary>
-		private HashedLong _hightAccuracyStacks;
+		private HashedLong _highAccuracyStacks;
 		private bool _paused;
 
 		public void Setup(IList<Sprite> blockSprites)
@@ -51,7 +51,7 @@ namespace Branovia.DropJump.Game
 			_personController.ResetController();
 
 			_score = new HashedLong("score");
-			_hightAccuracyStacks = new HashedLong("multiplier");
+			_highAccuracyStacks = new HashedLong("multiplier");
 		}
 
 		public void StartNewGame()
@@ -88,20 +88,20 @@ namespace Branovia.DropJump.Game
 			_pauseMenuController.SetVisible(paused);
 		}
 
-		private void OnStackUp(Block block, bool hightAccuracy)
+		private void OnStackUp(Block block, bool highAccuracy)
 		{
-			if (hightAccuracy)
+			if (highAccuracy)
 			{
 				// Each accurate stack in a row is worth one point more than the last. Three in a
 				// row after an inaccurate one give 2, 3 and 4.
-				_hightAccuracyStacks.Value++;
+				_highAccuracyStacks.Value++;
 			}
 			else
 			{
-				_hightAccuracyStacks.Value = 1;
+				_highAccuracyStacks.Value = 1;
 			}
 
-			_score.Value += _hightAccuracyStacks.Value;
+			_score.Value += _highAccuracyStacks.Value;
 			_gameMenuController.SetScore(_score.Value);
 
 			// The camera target is the block top measured from the floor.
@@ -117,7 +117,7 @@ namespace Branovia.DropJump.Game
 			StopGame();
 
 			// The local highscore is saved before the score is sent to the leaderboard.
-			GameStats.SetHightcoreIfNeeded(_score.Value);
+			GameStats.SetHighscoreIfNeeded(_score.Value);
 			StaticContainer.ServicesHelper.SendScore("stacks", _score.Value);
 			_gameMenuController.SetVisible(false);
 			_resultMenuController.SetVisible(true);

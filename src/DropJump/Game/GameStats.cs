@@ -9,7 +9,7 @@ namespace Branovia.DropJump.Game
 	{
 		private const string HighscorePref = "highscore";
 
-		public static void SetHightcoreIfNeeded(long value)
+		public static void SetHighscoreIfNeeded(long value)
 		{
 			// The stored value is replaced only by a strictly greater score.
 			if (GetHighscore() < value)

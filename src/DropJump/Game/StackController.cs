@@ -10,7 +10,7 @@ namespace Branovia.DropJump.Game
 	/// </summary>
 	public class StackController : MonoBehaviour
 	{
-		private const float HightAccuracyThreshold = 0.01f;
+		private const float HighAccuracyThreshold = 0.01f;
 
 		[SerializeField]
 		private GameObject _blockPrefab;
@@ -30,7 +30,7 @@ namespace Branovia.DropJump.Game
 
 		public event StackUpHandler OnStackUp;
 		
-		public delegate void StackUpHandler(Block block, bool hightAccuracy);
+		public delegate void StackUpHandler(Block block, bool highAccuracy);
 
 		public void Setup(IList<Sprite> blockSprites)
 		{
@@ -137,10 +137,10 @@ namespace Branovia.DropJump.Game
 			if (_active)
 			{
 				// A stack is accurate when its x lies within 0.01 of the previous stopped block.
-				OnStackUp(block, _lastBlockPosition != Vector2.negativeInfinity && Mathf.Abs(_lastBlockPosition.x - block.transform.position.x) <= HightAccuracyThreshold);
+				OnStackUp(block, _lastBlockPosition != Vector2.negativeInfinity && Mathf.Abs(_lastBlockPosition.x - block.transform.position.x) <= HighAccuracyThreshold);
 				_lastBlockPosition = block.transform.position;
 				// Every stack raises the speed by 0.01, whether or not it was accurate.
-				_speedMultiplier += HightAccuracyThreshold;
+				_speedMultiplier += HighAccuracyThreshold;
 			}
 		}
 
