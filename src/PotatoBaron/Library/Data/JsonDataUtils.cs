@@ -76,7 +76,7 @@ namespace Branovia.PotatoBaron.Library.Data
             var hashedStringJsonWrappers = hashedStrings.Select(hashedString => new HashedStringJsonWrapper(hashedString)).ToArray();
 
             var container = new HashedJsonWrappersContainer(
-                DateTime.UtcNow.Ticks, hashedLongJsonWrappers.ToArray(), hashedStringJsonWrappers.ToArray());
+                DateTime.UtcNow.Ticks, hashedLongJsonWrappers, hashedStringJsonWrappers);
 
             return JsonUtility.ToJson(container);
         }
